@@ -1,0 +1,7 @@
+using System.Windows.Forms;
+namespace SpiderRates
+{
+    public class Form1 : Form
+    {
+    }
+}
