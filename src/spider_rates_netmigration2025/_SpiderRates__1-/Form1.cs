@@ -1,7 +1,6 @@
-using System.Windows.Forms;
 namespace SpiderRates
 {
-    public class Form1 : Form
+    public class Form1 : System.Windows.Forms.Form
     {
     }
 }

@@ -78,6 +78,8 @@ namespace SpiderRates
             else
             {
                 System.IO.File.Delete(localPath + "RateCodeOK.dat");
+                MessageBox.Show("Ratecodes konnten nicht geladen werden.", "Hotel-Spider - Fehlermeldung!");
+                Ifc.CloseApplication();
             }
 
             MessageBox.Show("Ratecodes wurden geladen.", "Hotel-Spider");

@@ -10,27 +10,23 @@ namespace HotelIfc
 {
     public static class Ifc
     {
-        public static string localPath = Application.StartupPath + "\\", ifcPath = localPath;
-        static string[] configuration = File.Exists(localPath + "spider.config") ? File.ReadAllLines(localPath + "spider.config") : new string[0];
-        public static string dnsTestName = Setting("dnsTestName"), server, hotelCode, user, password, oleDb, rates;
+        public static string localPath = Application.StartupPath + "\\", ifcPath = localPath, server, hotelCode, user, password, oleDb, rates;
+        public static string dnsTestName => Setting("dnsTestName");
 
-        static string Setting(string key) => configuration.FirstOrDefault(line => line.StartsWith(key + "="))?.Substring(key.Length + 1);
+        static string Setting(string key) => File.ReadLines(localPath + "spider.config").FirstOrDefault(line => line.StartsWith(key + "="))?.Substring(key.Length + 1);
 
         public static void setConfiguration() => (server, hotelCode, user, password, oleDb, rates) = (Setting("server"), Setting("hotelCode"), Setting("user"), Setting("password"), Setting("oleDb"), Setting("rates"));
 
         public static void CloseApplication() => Environment.Exit(0);
 
-        public static bool DnsTestSuc(string name)
-        {
-            try { return Dns.GetHostAddresses(name).Any(); } catch { return false; }
-        }
+        public static bool DnsTestSuc(string name) => !Dns.GetHostAddressesAsync(name).ContinueWith(lookup => lookup.IsFaulted).Result;
 
         public static string getPath(string path, string folder) => Directory.CreateDirectory(path + folder).FullName + "\\";
 
         public static void WriteLog(string file, string text) => File.AppendAllLines(file, new[] { DateTime.Now + ", " + text });
 
-        public static bool isLogStatus(string status, int statusField, string text, int textField, string file) => File.ReadLines(file).Reverse().Skip(1).Take(1).Select(entry => entry.Split(','))
-            .Any(fields => fields.ElementAtOrDefault(statusField)?.Trim() == status && fields.ElementAtOrDefault(textField)?.Trim() == text);
+        public static bool isLogStatus(string status, int statusField, string text, int textField, string file) => File.ReadLines(file).Reverse().ElementAtOrDefault(1)?.Split(',') is string[] fields
+            && fields.ElementAtOrDefault(statusField)?.Trim() == status && fields.ElementAtOrDefault(textField)?.Trim() == text;
 
         public static void RSuccessNoResDelLastLog(string status, string text, string file, int field) => File.WriteAllLines(file, File.ReadAllLines(file).Reverse().Skip(1).Reverse());
 
@@ -59,14 +55,16 @@ namespace HotelIfc
 
         public static void CreateDBFTableOleDb(string path) => ExecuteDbf(path, "CREATE TABLE rates_S (Code CHAR(20), Name CHAR(100))");
 
-        public static void DataSetIntoDBF(string path, string table, DataSet dataSet) => Array.ForEach(dataSet.Tables[0].Select(), row => ExecuteDbf(path, "INSERT INTO " + table + " VALUES ('" + string.Join("', '", row.ItemArray) + "')"));
+        public static void DataSetIntoDBF(string path, string table, DataSet dataSet) => Array.ForEach(dataSet.Tables[0].Select(), row => ExecuteDbf(path, "INSERT INTO " + table + " VALUES (?, ?)", row.ItemArray));
 
-        static void ExecuteDbf(string path, string sql)
+        static void ExecuteDbf(string path, string sql, params object[] values)
         {
             using (var connection = new OleDbConnection("Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + path + ";Extended Properties=dBASE IV"))
             {
                 connection.Open();
-                new OleDbCommand(sql, connection).ExecuteNonQuery();
+                var command = new OleDbCommand(sql, connection);
+                foreach (var value in values) command.Parameters.AddWithValue("?", value);
+                command.ExecuteNonQuery();
             }
         }
     }
