@@ -44,9 +44,8 @@ namespace SpiderRates
         public static void Start(){
 
             string localPath = Ifc.getPath(Ifc.localPath, "LOG");
-            string httpResponse = null;
 
-            httpResponse = Ifc.SendRQandGetRS(Ifc.OTA_HotelRatePlanRQ(), "https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelRatePlan.php");
+            string httpResponse = Ifc.SendRQandGetRS(Ifc.OTA_HotelRatePlanRQ(), "https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelRatePlan.php");
 
             if (Ifc.RSSuccess(httpResponse).Equals("Success"))
             {
