@@ -19,7 +19,10 @@ namespace HotelIfc
 
         public static void CloseApplication() => Environment.Exit(0);
 
-        public static bool DnsTestSuc(string name) => !Dns.GetHostAddressesAsync(name).ContinueWith(lookup => lookup.IsFaulted).Result;
+        public static bool DnsTestSuc(string name)
+        {
+            try { return Dns.GetHostAddresses(name).Any(); } catch { return false; }
+        }
 
         public static string getPath(string path, string folder) => Directory.CreateDirectory(path + folder).FullName + "\\";
 
